@@ -128,8 +128,7 @@ public class WaveController : MonoBehaviour
 
     void Summon()
     {
-        // Always picks among the first three spawn points regardless of spawnArea's length.
-        SpawnPoint=Random.Range(0,3);
+        SpawnPoint=Random.Range(0,spawnArea.Length);
         Instantiate(EnemiesToSpawn[0],spawnArea[SpawnPoint].position,this.transform.rotation);
         EnemiesToSpawn.RemoveAt(0);
     }
