@@ -68,16 +68,18 @@ public class GameTests
     public void BuyingSpendsTheCostAndRaisesItsStatOnlyWhenTheCoinsAreEnough()
     {
         EndFirstWave();
-        scene.game.money=18;
-        scene.Buy("Damage");
-        scene.Buy("Health");
+        scene.game.money=12;
         scene.Buy("War Flag");
+        scene.Buy("Health");
         scene.Buy("Damage");
         scene.Frame();
-        Assert.Equal((0,2f,105f,0.1f),(scene.game.money,scene.game.damage,scene.game.health,scene.game.shootingRate));
+        Assert.Equal((0,0f,105f,0.1f),(scene.game.money,scene.game.damage,scene.game.health,scene.game.shootingRate));
         Assert.True(scene.noCoins.activeSelf);
         scene.Wait(0.6f);
         Assert.False(scene.noCoins.activeSelf);
+        scene.game.money=6;
+        scene.Buy("Damage");
+        Assert.Equal(2f,scene.game.damage);
     }
 
     [Fact]
