@@ -105,8 +105,8 @@ public class WaveController : MonoBehaviour
     void GenerateEnemies()
     {
         List<GameObject> generatedEnemies=new List<GameObject>();
-        // Draws random enemies until the budget is exactly spent; an enemy costing more than what
-        // remains is redrawn, so the loop only ends if some enemy fits the remainder.
+        // Draws random enemies until the budget is spent; an enemy costing more than what remains
+        // is redrawn, and drawing stops once no enemy fits the remainder.
         while(WaveValue>0)
         {
             int rand=Random.Range(0,enemies.Count);
@@ -117,7 +117,7 @@ public class WaveController : MonoBehaviour
                 generatedEnemies.Add(enemies[rand].EnemyPrefab);
                 WaveValue-=enemyCost;
             }
-            else if(WaveValue<=0)
+            else if(enemies.TrueForAll(e=>e.cost>WaveValue))
             {
                 break;
             }  

@@ -56,12 +56,14 @@ public class GameTests
         EndFirstWave();
         Assert.Equal(0,Time.timeScale);
         Assert.Equal(new[]{"Damage: 6","Health: 6","War Flag: 6"},scene.shopContent.Cast<Transform>().Select(c=>Scene.Text(c,"Title")+Scene.Text(c,"cost")));
+        scene.waves.enemies[0].cost=3;
         scene.game.EndBrake();
         scene.Wait(4.8f);
         Assert.False(scene.shop.gameObject.activeSelf);
         Assert.Empty(Enemies());
         scene.Wait(0.4f);
         Assert.NotEmpty(Enemies());
+        Assert.Equal(5,scene.waves.EnemiesToSpawn.Count);
     }
 
     [Fact]
